@@ -248,10 +248,11 @@ namespace UnityEngine
                 body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
             }
             List<BoxCollider2D> colliders = Live<BoxCollider2D>().Where(c => c.enabled).ToList();
+            bool[] dynamic = colliders.Select(c => c.Dynamic).ToArray();
             var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
-                    if ((colliders[i].Dynamic || colliders[j].Dynamic) && colliders[i].Overlaps(colliders[j]))
+                    if ((dynamic[i] || dynamic[j]) && colliders[i].Overlaps(colliders[j]))
                         now.Add((colliders[i], colliders[j]));
             foreach ((BoxCollider2D a, BoxCollider2D b) in now.Except(touching).ToList())
             {
