@@ -71,7 +71,7 @@ public static class Game
                 break;
             case "slide":
                 volume.GetComponent<Slider>().value = float.Parse(word);
-                GameObject.Find("GameManager").SendMessage("SetVolume");
+                Do("click SetVolume");
                 break;
             case "ad":
                 Advertisement.NextResult = Enum.Parse<ShowResult>(word);
