@@ -102,7 +102,7 @@ public class Highscore : MonoBehaviour {
 
     public int GetHighestScore()
     {
-        return PlayerPrefs.GetInt(0.ToString());
+        return PlayerPrefs.GetInt("0");
     }
 
     public void SaveSettings()
