@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game's jobs and the rules they rest on, played through the scene that the start builds.</summary>
+/// <summary>What the game does and the rules it rests on, played through the scene that the start builds.</summary>
 public class GameTests
 {
     readonly StringWriter output = new StringWriter();
